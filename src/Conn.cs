@@ -173,10 +173,8 @@ namespace belroren.Data
 			IDbCommand cmd = new OleDbCommand(sql, _conn);
 			cmd.CommandTimeout=90;
 
+			// The connection stays open for the reader; the next call on this Conn closes it.
 			IDataReader dr=cmd.ExecuteReader();
-			// The reader's connection is closed before return, so reading from it afterwards
-			// fails.
-			CloseConn();
 			return dr;
 			
 		}
@@ -225,7 +223,6 @@ namespace belroren.Data
 			foreach(OleDbParameter p in parameters)
 				cmd.Parameters.Add(p);
 			IDataReader reader=cmd.ExecuteReader();
-			CloseConn();			
 			return reader;
 		}
 		/// <summary>
@@ -328,7 +325,6 @@ namespace belroren.Data
 				cmd.Parameters.Add(parameters[index]);
 			}
 			IDataReader dr=cmd.ExecuteReader();
-			CloseConn();
 			return dr;
 			
 		}

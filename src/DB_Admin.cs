@@ -108,8 +108,8 @@ namespace belroren.Data
 		{
 			IDbDataParameter[] cmdParams=new IDbDataParameter[2];
 			// The name is trimmed before matching, while the password is stored as given.
-			cmdParams[0] = conn.CreateParameter("@AdminName", System.Data.DbType.String,AdminName.Trim());
-			cmdParams[1] = conn.CreateParameter("@PassedWord", System.Data.DbType.String,PassedWord);
+			cmdParams[0] = conn.CreateParameter("@PassedWord", System.Data.DbType.String,PassedWord);
+			cmdParams[1] = conn.CreateParameter("@AdminName", System.Data.DbType.String,AdminName.Trim());
 			string sql="UPDATE ["+TableName+"] SET PassedWord=@PassedWord WHERE AdminName=@AdminName" ;
 			int i=conn.Execute(sql,cmdParams);
 			// Unlike Modify, this counts any number of updated rows as success.

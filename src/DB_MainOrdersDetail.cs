@@ -115,9 +115,7 @@ namespace belroren.Data
 		{
 			string sql="DELETE FROM ["+TableName+"] WHERE MainOrderID="+MainOrderID+"";
 			int i=conn.Execute(sql);
-			// This is true only when exactly one row was deleted, so removing several links
-			// reports false.
-			return i==1;
+			return i>0;
 		}
 
 		public bool DeleteByOrderID(int OrderID)

@@ -78,7 +78,7 @@ namespace belroren.Data
     {
       IDbDataParameter parms = conn.CreateParameter("@Title", DbType.String, Title.Trim());
       string Sql = "SELECT COUNT(*) FROM [" + TableName + "] WHERE Title=@Title";
-      int iResult = conn.Execute(Sql, new IDbDataParameter[] { parms });
+      int iResult = conn.ExecuteCount(Sql, new IDbDataParameter[] { parms });
       return iResult > 0;
     }
     /// <summary>

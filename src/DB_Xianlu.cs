@@ -115,8 +115,7 @@ namespace belroren.Data
                 // Looks the new ID up by owner, origin and destination. If several routes share
                 // these values, TOP 1 without ORDER BY does not fix which ID is returned.
                 object ido=conn.GetScalar("SELECT TOP 1 ID FROM [" + TableName + "] WHERE UserID="+UserID+" AND Origin=@Origin AND Destination=@Destination", idps);
-                // The cast needs the ID column to come back as a 32-bit integer.
-                if (ido != DBNull.Value && ido != null) return (int)ido;
+                if (ido != DBNull.Value && ido != null) return Convert.ToInt32(ido);
             }
             // 0 means the insert failed or the lookup found no row.
             return 0;

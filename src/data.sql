@@ -1,0 +1,178 @@
+-- data.db 的表结构 (SQLite)；构建时由 sqlite3 生成 data.db
+CREATE TABLE Admin (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	UserID INTEGER DEFAULT 0,
+	AdminName TEXT,
+	PassedWord TEXT
+);
+CREATE TABLE Area (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	Title TEXT
+);
+CREATE TABLE Customer (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	UserID INTEGER DEFAULT 0,
+	CustomerName TEXT,
+	CustomerPhone TEXT,
+	CustomerTel TEXT,
+	CustomerAddress TEXT,
+	AreaText TEXT,
+	CType INTEGER DEFAULT 0,
+	Unit TEXT,
+	BankName TEXT,
+	BankTrueName TEXT,
+	BankCode TEXT
+);
+CREATE TABLE Driver (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	UserID INTEGER DEFAULT 0,
+	Driver TEXT,
+	CarCode TEXT,
+	IDCode TEXT,
+	Tel TEXT,
+	Phone TEXT,
+	Address TEXT,
+	Company TEXT,
+	DriverCode TEXT,
+	DriverNum TEXT
+);
+CREATE TABLE Xianlu (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	UserID INTEGER DEFAULT 0,
+	Origin TEXT,
+	Destination TEXT,
+	Days INTEGER DEFAULT 0,
+	Hours INTEGER DEFAULT 0
+);
+CREATE TABLE XianluDetail (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	XianluID INTEGER DEFAULT 0,
+	AreaText TEXT
+);
+CREATE TABLE Transport (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	Title TEXT
+);
+CREATE TABLE Orders (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	OrderCode TEXT,
+	PrintCode TEXT,
+	SendDate DATETIME,
+	Origin TEXT,
+	Destination TEXT,
+	CarCode TEXT,
+	Consigner TEXT,
+	ConsignerPhone TEXT,
+	ConsignerTel TEXT,
+	ConsignerUnit TEXT,
+	ConsignerAddress TEXT,
+	ConsignerZipCode TEXT,
+	BankName TEXT,
+	BankTrueName TEXT,
+	BankCode TEXT,
+	Recipient TEXT,
+	RecipientPhone TEXT,
+	RecipientTel TEXT,
+	RecipientUnit TEXT,
+	RecipientAddress TEXT,
+	RecipientZipCode TEXT,
+	AgentFee DECIMAL DEFAULT 0,
+	AgentFeeType INTEGER DEFAULT 0,
+	ReAgentFee DECIMAL DEFAULT 0,
+	isControl INTEGER DEFAULT 0,
+	PayType INTEGER DEFAULT 0,
+	TotalFee DECIMAL DEFAULT 0,
+	isPickUp INTEGER DEFAULT 0,
+	PickUpFee DECIMAL DEFAULT 0,
+	PickType INTEGER DEFAULT 0,
+	SendFee DECIMAL DEFAULT 0,
+	BackBill INTEGER DEFAULT 0,
+	BillQuantity INTEGER DEFAULT 0,
+	BackDate DATETIME,
+	ReMark TEXT,
+	Transport TEXT,
+	Flight TEXT,
+	GroundFee DECIMAL DEFAULT 0,
+	Airfreight DECIMAL DEFAULT 0,
+	ValueAdded DECIMAL DEFAULT 0,
+	OtherPrice DECIMAL DEFAULT 0,
+	PackagePrice DECIMAL DEFAULT 0,
+	MainFare DECIMAL DEFAULT 0,
+	Status INTEGER DEFAULT 0
+);
+CREATE TABLE OrderItem (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	OrderID INTEGER DEFAULT 0,
+	ProductName TEXT,
+	ProduRemark TEXT,
+	Num DECIMAL DEFAULT 0,
+	Quantity DECIMAL DEFAULT 0,
+	PerPrice DECIMAL DEFAULT 0,
+	Volume DECIMAL DEFAULT 0,
+	Weight DECIMAL DEFAULT 0,
+	ProductPrice DECIMAL DEFAULT 0,
+	PremiumRate DECIMAL DEFAULT 0,
+	InsuranceFee DECIMAL DEFAULT 0,
+	Package TEXT,
+	ClassID INTEGER DEFAULT 0,
+	ProductCode TEXT,
+	PriceType TEXT
+);
+CREATE TABLE MainOrders (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	UserID INTEGER DEFAULT 0,
+	MainOrderCode TEXT,
+	Origin TEXT,
+	Destination TEXT,
+	Company TEXT,
+	Contacter TEXT,
+	ContacterPhone TEXT,
+	ContacterTel TEXT,
+	ContacterAddress TEXT,
+	CarCode TEXT,
+	Driver TEXT,
+	ReMark TEXT,
+	CreateTime DATETIME,
+	SendTime DATETIME,
+	ArriveTime DATETIME,
+	ActualArrivalTime DATETIME,
+	CheckTime DATETIME,
+	TransportType INTEGER DEFAULT 0,
+	MainFare DECIMAL DEFAULT 0,
+	NowPay DECIMAL DEFAULT 0,
+	AgentFee DECIMAL DEFAULT 0,
+	LoadFee DECIMAL DEFAULT 0,
+	UnLoadFee DECIMAL DEFAULT 0,
+	XianluID INTEGER DEFAULT 0,
+	Checked INTEGER DEFAULT 0,
+	Checker TEXT
+);
+CREATE TABLE MainOrdersDetail (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	MainOrderID INTEGER DEFAULT 0,
+	OrderID INTEGER DEFAULT 0,
+	ProductDetail TEXT,
+	ReMark TEXT
+);
+CREATE TABLE MOPDetail (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	MODID INTEGER DEFAULT 0,
+	MainOrderID INTEGER DEFAULT 0,
+	PID INTEGER DEFAULT 0,
+	Num DECIMAL DEFAULT 0
+);
+CREATE TABLE OrderPrintTem (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	Title TEXT,
+	bgpath TEXT,
+	bgpath1 TEXT,
+	bgpath2 TEXT,
+	htmlcontent TEXT,
+	isDefault INTEGER DEFAULT 0
+);
+CREATE TABLE MainOrderPrintTem (
+	ID INTEGER PRIMARY KEY AUTOINCREMENT,
+	Title TEXT,
+	htmlcontent TEXT,
+	isDefault INTEGER DEFAULT 0
+);
