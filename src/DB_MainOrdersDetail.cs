@@ -122,7 +122,7 @@ namespace belroren.Data
 		{
 			string sql="DELETE FROM ["+TableName+"] WHERE OrderID="+OrderID+"";
 			int i=conn.Execute(sql);
-			return i==1;
+			return i>0;
 		}
 
 		public bool CheckExist(long MainOrderID,long OrderID)

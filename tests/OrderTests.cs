@@ -253,6 +253,10 @@ public class OrderTests : DataTest
 		Assert.Equal(links[2].ToString(), Column(new Conn().GetDataTable("SELECT MODID FROM MOPDetail"), "MODID"));
 		Assert.True(detail.DeleteByOrderID(3));
 		Assert.False(detail.DeleteByOrderID(3));
+		detail.Add(AddMainOrder("M2"), 1, "", "");
+		detail.Add(mainOrderID, 1, "", "");
+		Assert.True(detail.DeleteByOrderID(1));
+		Assert.Equal(0, Count("SELECT COUNT(*) FROM MainOrdersDetail"));
 		detail.Add(mainOrderID, 1, "", "");
 		detail.Add(mainOrderID, 2, "", "");
 		Assert.True(detail.DeleteByMainOrderID(mainOrderID));
