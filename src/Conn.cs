@@ -276,9 +276,15 @@ namespace belroren.Data
 			{
 				cmd.Parameters.Add(parameters[index]);
 			}
-			// On an exception the connection stays open and _connected stays true.
-			int myresult = cmd.ExecuteNonQuery();
-			CloseConn();
+			int myresult;
+			try
+			{
+				myresult = cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				CloseConn();
+			}
 			return myresult;
 		}
 		/// <summary>

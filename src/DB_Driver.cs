@@ -159,8 +159,8 @@ namespace belroren.Data
                 conn.CreateParameter("@DriverCode",DbType.String,DriverCode),
                 conn.CreateParameter("@DriverNum",DbType.String,DriverNum)
 			};
-            string sql = "INSERT INTO [" + TableName + "](Driver, CarCode,Tel,Phone,Address,IDCode,Company,DriverCode,DriverNum) " +
-                "VALUES(@Driver, @CarCode,@Tel,@Phone,@Address,@IDCode,@Company,@DriverCode,@DriverNum)";
+            string sql = "INSERT INTO [" + TableName + "](UserID, Driver, CarCode,Tel,Phone,Address,IDCode,Company,DriverCode,DriverNum) " +
+                "VALUES(" + UserID + ", @Driver, @CarCode,@Tel,@Phone,@Address,@IDCode,@Company,@DriverCode,@DriverNum)";
 			int retVal = conn.Execute(sql, idps);
 			// True only when exactly one row was inserted.
 			return retVal == 1 ? true : false;

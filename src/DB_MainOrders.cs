@@ -3,6 +3,7 @@ namespace belroren.Data
 	using System;
 	using System.Data;
 	using System.Collections;
+	using System.Globalization;
 	using System.Data.SqlClient;
 
 
@@ -124,9 +125,9 @@ namespace belroren.Data
       int iResult = conn.Execute("DELETE FROM [" + TableName + "] WHERE UserID=" + UserID + " AND ID=" + ID);
 
       //删除相关数据
-      conn.Execute("DELETE FROM [MOPDetail] WHERE MainOrderID=" + ID);
-      conn.Execute("UPDATE [Orders] SET [Status]=1 WHERE [Status]>0 AND ID IN(SELECT OrderID FROM [MainOrdersDetail] WHERE MainOrderID=" + ID + ")");
-      conn.Execute("DELETE FROM [MainOrdersDetail] WHERE MainOrderID=" + ID);
+      conn.Execute("DELETE FROM [MOPDetail] WHERE MainOrderID=" + ID + " AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "])");
+      conn.Execute("UPDATE [Orders] SET [Status]=1 WHERE [Status]>0 AND ID IN(SELECT OrderID FROM [MainOrdersDetail] WHERE MainOrderID=" + ID + " AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "]))");
+      conn.Execute("DELETE FROM [MainOrdersDetail] WHERE MainOrderID=" + ID + " AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "])");
 
       return iResult >= 1 ? true : false;
     }
@@ -156,9 +157,9 @@ namespace belroren.Data
       int iResult = conn.Execute("DELETE FROM [" + TableName + "] WHERE UserID=" + UserID + " AND ID in(" + ID + ")");
 
       //删除相关数据
-      conn.Execute("DELETE FROM [MOPDetail] WHERE MainOrderID IN(" + ID + ")");
-      conn.Execute("UPDATE [Orders] SET [Status]=1 WHERE [Status]>0 AND ID IN(SELECT OrderID FROM [MainOrdersDetail] WHERE MainOrderID IN(" + ID + "))");
-      conn.Execute("DELETE FROM [MainOrdersDetail] WHERE MainOrderID IN(" + ID + ")");
+      conn.Execute("DELETE FROM [MOPDetail] WHERE MainOrderID IN(" + ID + ") AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "])");
+      conn.Execute("UPDATE [Orders] SET [Status]=1 WHERE [Status]>0 AND ID IN(SELECT OrderID FROM [MainOrdersDetail] WHERE MainOrderID IN(" + ID + ") AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "]))");
+      conn.Execute("DELETE FROM [MainOrdersDetail] WHERE MainOrderID IN(" + ID + ") AND MainOrderID NOT IN(SELECT ID FROM [" + TableName + "])");
 
       return iResult >= 1 ? true : false;
     }
@@ -184,7 +185,7 @@ namespace belroren.Data
         conn.CreateParameter("@CheckTime", DbType.DateTime, DateTime.Now)
       };
       iResult = conn.Execute("UPDATE [" + TableName + "] SET Checked=1, Checker=@Checker,CheckTime=@CheckTime WHERE UserID=" + UserID + " AND ID in(" + IDS + ")", parms);
-      if (iResult > 0) conn.Execute("UPDATE [Orders] SET Status=3 WHERE ID IN(SELECT DISTINCT OrderID FROM [MainOrdersDetail] WHERE MainOrderID IN(" + IDS + "))");
+      if (iResult > 0) conn.Execute("UPDATE [Orders] SET Status=3 WHERE ID IN(SELECT DISTINCT OrderID FROM [MainOrdersDetail] WHERE MainOrderID IN(SELECT ID FROM [" + TableName + "] WHERE UserID=" + UserID + " AND ID IN(" + IDS + ")))");
       return iResult >= 1 ? true : false;
     }
 
@@ -238,7 +239,7 @@ namespace belroren.Data
                 "ContacterTel, ContacterAddress, CarCode, Driver, ReMark, CreateTime, SendTime, ArriveTime," +
                 " ActualArrivalTime, CheckTime, TransportType, MainFare, NowPay, AgentFee, LoadFee, UnLoadFee, XianluID) VALUES(" + UserID + ", @MainOrderCode, @Origin, @Destination, @Company, @Contacter, @ContacterPhone, " +
                 "@ContacterTel, @ContacterAddress, @CarCode, @Driver, @ReMark, @CreateTime, @SendTime, @ArriveTime," +
-                " @ActualArrivalTime, @CheckTime, " + TransportType + ", " + MainFare + ", " + NowPay + ", " + AgentFee + ", " + LoadFee + ", " + UnLoadFee + ", " + xianluid + ")";
+                " @ActualArrivalTime, @CheckTime, " + TransportType + ", " + MainFare.ToString(CultureInfo.InvariantCulture) + ", " + NowPay.ToString(CultureInfo.InvariantCulture) + ", " + AgentFee.ToString(CultureInfo.InvariantCulture) + ", " + LoadFee.ToString(CultureInfo.InvariantCulture) + ", " + UnLoadFee.ToString(CultureInfo.InvariantCulture) + ", " + xianluid + ")";
 
           int iResult = conn.Execute(SQL, parms);
           if (iResult == 1)
@@ -283,7 +284,7 @@ namespace belroren.Data
                 conn.CreateParameter("@ReMark", DbType.String, ReMark),
                       };
        string SQL = "UPDATE [" + TableName + "] SET MainOrderCode = @MainOrderCode, SendTime = @SendTime, ArriveTime = @ArriveTime, Origin = @Origin, Destination = @Destination, Company = @Company, Contacter = @Contacter, ContacterPhone = @ContacterPhone" +
-            ", ContacterTel = @ContacterTel, ContacterAddress = @ContacterAddress, TransportType = " + TransportType + ", CarCode = @CarCode, Driver = @Driver, MainFare = " + MainFare + ", NowPay = " + NowPay + ", AgentFee = " + AgentFee + ", LoadFee = " + LoadFee + ", UnLoadFee = " + UnLoadFee + ", ReMark = @ReMark WHERE UserID = " + UserID + " AND ID= "+ ID;
+            ", ContacterTel = @ContacterTel, ContacterAddress = @ContacterAddress, TransportType = " + TransportType + ", CarCode = @CarCode, Driver = @Driver, MainFare = " + MainFare.ToString(CultureInfo.InvariantCulture) + ", NowPay = " + NowPay.ToString(CultureInfo.InvariantCulture) + ", AgentFee = " + AgentFee.ToString(CultureInfo.InvariantCulture) + ", LoadFee = " + LoadFee.ToString(CultureInfo.InvariantCulture) + ", UnLoadFee = " + UnLoadFee.ToString(CultureInfo.InvariantCulture) + ", ReMark = @ReMark WHERE UserID = " + UserID + " AND ID= "+ ID;
 
        int iResult = conn.Execute(SQL, parms);
 			return iResult == 1 ? true : false;

@@ -36,9 +36,9 @@ namespace belroren.Data
 			//执行新增后将订单状态改为2 2006-7-18
 			conn.Execute("UPDATE [Orders] SET [Status]=2 WHERE [Status]<2 AND ID="+OrderID);
 
-			// The new ID is read back by the pair of keys, not by identity. With duplicate pairs,
-			// TOP 1 without ORDER BY may return another row, and 0 means nothing was found.
-			int nId=conn.ExecuteCount("SELECT TOP 1 ID FROM ["+TableName+"] WHERE MainOrderID="+MainOrderID+" AND OrderID="+OrderID+"");
+			// The new ID is read back by the pair of keys, not by identity: the newest row of the
+			// pair, and 0 means nothing was found.
+			int nId=conn.ExecuteCount("SELECT TOP 1 ID FROM ["+TableName+"] WHERE MainOrderID="+MainOrderID+" AND OrderID="+OrderID+" ORDER BY ID DESC");
 			return nId;
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace belroren.Data
@@ -66,9 +67,8 @@ namespace belroren.Data
 		}
 
 		/// <summary>
-		/// Text fields go through parameters. The numbers are concatenated into the SQL, so they
-		/// are formatted with the current culture; with a comma decimal separator, 1.5 becomes
-		/// "1,5" and breaks the column list.
+		/// Text fields go through parameters. The numbers are concatenated into the SQL, formatted
+		/// with the invariant culture so that 1.5 stays "1.5" under a comma decimal separator.
 		/// </summary>
 		public bool Modify(int ID,string ProductName,string ProduRemark,decimal Num,decimal Quantity,decimal PerPrice,decimal Volume,decimal Weight,decimal ProductPrice,decimal PremiumRate,decimal InsuranceFee,string Package,int ClassID, string ProductCode, string PriceType)
 		{
@@ -80,9 +80,9 @@ namespace belroren.Data
 			fieldParams[2] = conn.CreateParameter("@Package", System.Data.DbType.String,Package);
 			fieldParams[3] = conn.CreateParameter("@ProductCode", System.Data.DbType.String,ProductCode);
 			fieldParams[4] = conn.CreateParameter("@PriceType",System.Data.DbType.String,PriceType);
-			string sql="UPDATE ["+TableName+"] SET ProductName=@ProductName,ProduRemark = @ProduRemark, Num = "+Num+
-				",Quantity="+Quantity+",PerPrice="+PerPrice+",Volume="+Volume+",Weight="+Weight+",ProductPrice="+ProductPrice+
-				",PremiumRate="+PremiumRate+",InsuranceFee="+InsuranceFee+", Package = @Package,ClassID="+ClassID+",ProductCode=@ProductCode,PriceType=@PriceType WHERE ID="+ID;
+			string sql="UPDATE ["+TableName+"] SET ProductName=@ProductName,ProduRemark = @ProduRemark, Num = "+Num.ToString(CultureInfo.InvariantCulture)+
+				",Quantity="+Quantity.ToString(CultureInfo.InvariantCulture)+",PerPrice="+PerPrice.ToString(CultureInfo.InvariantCulture)+",Volume="+Volume.ToString(CultureInfo.InvariantCulture)+",Weight="+Weight.ToString(CultureInfo.InvariantCulture)+",ProductPrice="+ProductPrice.ToString(CultureInfo.InvariantCulture)+
+				",PremiumRate="+PremiumRate.ToString(CultureInfo.InvariantCulture)+",InsuranceFee="+InsuranceFee.ToString(CultureInfo.InvariantCulture)+", Package = @Package,ClassID="+ClassID+",ProductCode=@ProductCode,PriceType=@PriceType WHERE ID="+ID;
 			int i=conn.Execute(sql,fieldParams);
 			// Success means exactly one row was updated.
 			return i==1;
@@ -98,7 +98,7 @@ namespace belroren.Data
 			fieldParams[2] = conn.CreateParameter("@Package", System.Data.DbType.String,Package);
 			fieldParams[3] = conn.CreateParameter("@ProductCode", System.Data.DbType.String,ProductCode);
 			fieldParams[4] = conn.CreateParameter("@PriceType",System.Data.DbType.String,PriceType);
-			string sql="INSERT INTO ["+TableName+"](OrderID,ProductName,ProduRemark, Num,Quantity,PerPrice,Volume,Weight,ProductPrice,PremiumRate,InsuranceFee, Package,ClassID,ProductCode,PriceType) VALUES("+OrderID+",@ProductName, @ProduRemark, "+Num+", "+Quantity+", "+PerPrice+", "+Volume+", "+Weight+", "+ProductPrice+", "+PremiumRate+", "+InsuranceFee+", @Package, "+ClassID+",@ProductCode,@PriceType)";
+			string sql="INSERT INTO ["+TableName+"](OrderID,ProductName,ProduRemark, Num,Quantity,PerPrice,Volume,Weight,ProductPrice,PremiumRate,InsuranceFee, Package,ClassID,ProductCode,PriceType) VALUES("+OrderID+",@ProductName, @ProduRemark, "+Num.ToString(CultureInfo.InvariantCulture)+", "+Quantity.ToString(CultureInfo.InvariantCulture)+", "+PerPrice.ToString(CultureInfo.InvariantCulture)+", "+Volume.ToString(CultureInfo.InvariantCulture)+", "+Weight.ToString(CultureInfo.InvariantCulture)+", "+ProductPrice.ToString(CultureInfo.InvariantCulture)+", "+PremiumRate.ToString(CultureInfo.InvariantCulture)+", "+InsuranceFee.ToString(CultureInfo.InvariantCulture)+", @Package, "+ClassID+",@ProductCode,@PriceType)";
 			int i=conn.Execute(sql,fieldParams);
 			return i==1;
 		}

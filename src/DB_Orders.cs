@@ -380,9 +380,8 @@ namespace belroren.Data
             // order's ID.
             if (conn.Execute(sql, paramCollection) > 0)
             {
-                // The new row is found again by its OrderCode. This gives the right ID only while
-                // OrderCode identifies one order, since TOP 1 has no ORDER BY.
-                int ID = conn.ExecuteCount("SELECT TOP 1 ID FROM [Orders] WHERE OrderCode=@OrderCode", conn.CreateParameter("@OrderCode", DbType.String, OrderCode));
+                // The new row is found again by its OrderCode: the newest row with that code.
+                int ID = conn.ExecuteCount("SELECT TOP 1 ID FROM [Orders] WHERE OrderCode=@OrderCode ORDER BY ID DESC", conn.CreateParameter("@OrderCode", DbType.String, OrderCode));
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // Grid rows with no ProductName value are skipped. This includes the empty

@@ -112,9 +112,8 @@ namespace belroren.Data
                 idps = new IDbDataParameter[]{
 				conn.CreateParameter("@Origin", DbType.String, Origin),
 				conn.CreateParameter("@Destination", DbType.String, Destination)};
-                // Looks the new ID up by owner, origin and destination. If several routes share
-                // these values, TOP 1 without ORDER BY does not fix which ID is returned.
-                object ido=conn.GetScalar("SELECT TOP 1 ID FROM [" + TableName + "] WHERE UserID="+UserID+" AND Origin=@Origin AND Destination=@Destination", idps);
+                // Looks the new ID up by owner, origin and destination: the newest such route.
+                object ido=conn.GetScalar("SELECT TOP 1 ID FROM [" + TableName + "] WHERE UserID="+UserID+" AND Origin=@Origin AND Destination=@Destination ORDER BY ID DESC", idps);
                 if (ido != DBNull.Value && ido != null) return Convert.ToInt32(ido);
             }
             // 0 means the insert failed or the lookup found no row.

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -16,6 +17,7 @@ public abstract class DataTest : IDisposable
 {
 	protected static readonly string DefaultConnection = Conn.CurrenConnectionStrings;
 	protected readonly string DbPath = Path.Combine(Path.GetTempPath(), "belroren-" + Guid.NewGuid() + ".db");
+	private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected DataTest()
 	{
@@ -26,6 +28,7 @@ public abstract class DataTest : IDisposable
 	public void Dispose()
 	{
 		File.Delete(DbPath);
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	protected static int Sql(string sql)
@@ -68,7 +71,7 @@ public abstract class DataTest : IDisposable
 		string destination = "Beijing")
 	{
 		return new DB_MainOrders().Add(code, userID, DateTime.Now, DateTime.Now.AddDays(2), origin, destination, "Fast",
-			"Li", "13900", "021-200", "Minhang", 1, carCode, "Li Si", 95m, 50m, 0m, 10m, 12m, "", 0);
+			"Li", "13900", "021-200", "Minhang", 1, carCode, "Li Si", 95m, 50.5m, 0m, 10m, 12m, "", 0);
 	}
 
 	/// <summary>

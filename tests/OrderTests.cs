@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using belroren.Data;
 using Xunit;
@@ -114,9 +115,11 @@ public class OrderTests : DataTest
 	public void I1_AddsAndModifiesGoodsLines()
 	{
 		DB_OrderItem item = new DB_OrderItem();
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Assert.True(item.Add(7, "Shirts", "red", 10m, 2m, 5.5m, 1.2m, 30m, 55m, 0.01m, 0.55m, "carton", 1, "P1", "piece"));
 		Assert.True(item.Modify(1, "Shoes", "blue", 4m, 1m, 8m, 0.5m, 10m, 40m, 0.02m, 0.8m, "bag", 2, "P2", "pair"));
 		Assert.False(item.Modify(9, "Shoes", "blue", 4m, 1m, 8m, 0.5m, 10m, 40m, 0.02m, 0.8m, "bag", 2, "P2", "pair"));
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Assert.Equal("7,Shoes,blue,4,1,8,0.5,10,40,0.02,0.8,bag,2,P2,pair",
 			string.Join(",", item.GetDataByOrderID(7).Rows[0].ItemArray.Skip(1)));
 	}
@@ -143,13 +146,15 @@ public class OrderTests : DataTest
 	[Fact]
 	public void M1_AddsAndModifiesManifests()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Assert.Equal(1, AddMainOrder("M1"));
 		Assert.Equal(2, AddMainOrder("M2"));
 		DB_MainOrders mainOrders = new DB_MainOrders();
 		Assert.True(mainOrders.Modify(1, "M1b", 1, Day, Day.AddDays(2), "Shanghai", "Chengdu", "Slow", "Wang", "13700", "021-300",
-			"Songjiang", 2, "HU-B2", "Wang Wu", 100m, 60m, 5m, 11m, 12m, "late"));
+			"Songjiang", 2, "HU-B2", "Wang Wu", 100m, 60.5m, 5m, 11m, 12m, "late"));
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		DataRow row = mainOrders.GetDataByID(1).Rows[0];
-		Assert.Equal("M1b,Chengdu,Slow,Wang,13700,021-300,Songjiang,HU-B2,Wang Wu,late,2,100,60,5,11,12,0", string.Join(",", new[] {
+		Assert.Equal("M1b,Chengdu,Slow,Wang,13700,021-300,Songjiang,HU-B2,Wang Wu,late,2,100,60.5,5,11,12,0", string.Join(",", new[] {
 			"MainOrderCode", "Destination", "Company", "Contacter", "ContacterPhone", "ContacterTel", "ContacterAddress", "CarCode",
 			"Driver", "ReMark", "TransportType", "MainFare", "NowPay", "AgentFee", "LoadFee", "UnLoadFee", "Checked" }.Select(c => row[c])));
 		Assert.Equal(Day.AddDays(2), row["ArriveTime"]);
@@ -179,9 +184,9 @@ public class OrderTests : DataTest
 	[Fact]
 	public void M3_ChecksManifestsAndTheirWaybills()
 	{
-		int[] orderIDs = { AddOrder("W1", Day), AddOrder("W2", Day), AddOrder("W3", Day) };
-		int[] mainOrderIDs = { AddMainOrder("M1"), AddMainOrder("M2"), AddMainOrder("M3") };
-		for (int i = 0; i < 3; i++)
+		int[] orderIDs = { AddOrder("W1", Day), AddOrder("W2", Day), AddOrder("W3", Day), AddOrder("W4", Day) };
+		int[] mainOrderIDs = { AddMainOrder("M1"), AddMainOrder("M2"), AddMainOrder("M3"), AddMainOrder("M4", 2) };
+		for (int i = 0; i < 4; i++)
 			new DB_MainOrdersDetail().Add(mainOrderIDs[i], orderIDs[i], "", "");
 		DB_MainOrders mainOrders = new DB_MainOrders();
 		DateTime before = DateTime.Now.AddSeconds(-1);
@@ -190,10 +195,10 @@ public class OrderTests : DataTest
 		DataRow row = mainOrders.GetDataByID(mainOrderIDs[0]).Rows[0];
 		Assert.Equal("1,Zhao", row["Checked"] + "," + row["Checker"]);
 		Assert.InRange((DateTime)row["CheckTime"], before, DateTime.Now);
-		Assert.Equal("3,2,2", string.Join(",", orderIDs.Select(Status)));
-		Assert.True(mainOrders.CheckByUserID(mainOrderIDs[1] + "," + mainOrderIDs[2], 1, "Qian"));
-		Assert.Equal("3,3,3", string.Join(",", orderIDs.Select(Status)));
-		Assert.Equal("Zhao,Qian,Qian", Column(mainOrders.GetDesignateData("Checker", "", "ORDER BY ID"), "Checker"));
+		Assert.Equal("3,2,2,2", string.Join(",", orderIDs.Select(Status)));
+		Assert.True(mainOrders.CheckByUserID(mainOrderIDs[1] + "," + mainOrderIDs[2] + "," + mainOrderIDs[3], 1, "Qian"));
+		Assert.Equal("3,3,3,2", string.Join(",", orderIDs.Select(Status)));
+		Assert.Equal("Zhao,Qian,Qian", Column(mainOrders.GetDesignateData("Checker", "WHERE Checked=1", "ORDER BY ID"), "Checker"));
 	}
 
 	[Fact]
@@ -213,9 +218,12 @@ public class OrderTests : DataTest
 		Assert.True(mainOrders.Delete(mainOrderIDs[0]));
 		Assert.Equal("1,3,3,3,3,1", string.Join(",", Enumerable.Range(1, 6).Select(Status)));
 		Assert.Equal(4, Count("SELECT COUNT(*) FROM MOPDetail"));
+		Assert.False(mainOrders.DeleteByUserID(mainOrderIDs[1], 2));
+		Assert.True(mainOrders.DeleteByUserID(mainOrderIDs[3] + "," + mainOrderIDs[1], 2));
+		Assert.Equal("1,3,3,1,3,1", string.Join(",", Enumerable.Range(1, 6).Select(Status)));
+		Assert.Equal(6, Count("SELECT COUNT(*) FROM MOPDetail") + Count("SELECT COUNT(*) FROM MainOrdersDetail"));
 		Assert.True(mainOrders.Delete(mainOrderIDs[1] + "," + mainOrderIDs[2]));
-		Assert.True(mainOrders.DeleteByUserID(mainOrderIDs[3], 2));
-		Assert.True(mainOrders.DeleteByUserID(mainOrderIDs[4].ToString(), 2));
+		Assert.True(mainOrders.DeleteByUserID(mainOrderIDs[4], 2));
 		Assert.Equal("1,1,1,1,1,1", string.Join(",", Enumerable.Range(1, 6).Select(Status)));
 		Assert.Equal(0, Count("SELECT COUNT(*) FROM MainOrders") + Count("SELECT COUNT(*) FROM MainOrdersDetail") + Count("SELECT COUNT(*) FROM MOPDetail"));
 	}

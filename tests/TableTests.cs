@@ -109,6 +109,8 @@ public class TableTests : DataTest
 		Assert.Equal("Li Si,HU-B2,3102,021-200,13900,Minhang,Slow,D2,N2", string.Join(",",
 			new[] { "Driver", "CarCode", "IDCode", "Tel", "Phone", "Address", "Company", "DriverCode", "DriverNum" }
 				.Select(c => driver.GetDataByUserIDID(1).Rows[0][c])));
+		Assert.False(driver.DeleteByUserID(1, 2));
+		Assert.True(driver.DeleteByUserID(1, 1));
 	}
 
 	[Fact]
