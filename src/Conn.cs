@@ -106,8 +106,8 @@ namespace belroren.Data
 			OpenConn();
 			OleDbCommand cmd = new OleDbCommand(sql, _conn);
 			cmd.CommandTimeout=90;
-			// A null or DBNull result converts to 0, so "no row" and an ID of 0 look the same to
-			// callers.
+			// A null result (no row) converts to 0, so "no row" and an ID of 0 look the same to
+			// callers; a DBNull result throws.
 			int myresult = Convert.ToInt32(cmd.ExecuteScalar());
 			CloseConn();
 			return myresult;
@@ -121,7 +121,7 @@ namespace belroren.Data
 
 			try
 			{
-				myresult = Convert.ToInt32(cmd.ExecuteNonQuery());
+				myresult = cmd.ExecuteNonQuery();
 			}
 			catch(Exception ex)
 			{
@@ -174,8 +174,7 @@ namespace belroren.Data
 			cmd.CommandTimeout=90;
 
 			// The connection stays open for the reader; the next call on this Conn closes it.
-			IDataReader dr=cmd.ExecuteReader();
-			return dr;
+			return cmd.ExecuteReader();
 			
 		}
 
@@ -188,7 +187,7 @@ namespace belroren.Data
 			cmd.CommandType = CommandType.StoredProcedure;
 			foreach(OleDbParameter p in parameters)
 				cmd.Parameters.Add(p);
-			int myresult = Convert.ToInt32(cmd.ExecuteNonQuery());
+			int myresult = cmd.ExecuteNonQuery();
 			CloseConn();
 			return myresult;
 		}
@@ -222,8 +221,7 @@ namespace belroren.Data
 			cmd.CommandType = CommandType.StoredProcedure;
 			foreach(OleDbParameter p in parameters)
 				cmd.Parameters.Add(p);
-			IDataReader reader=cmd.ExecuteReader();
-			return reader;
+			return cmd.ExecuteReader();
 		}
 		/// <summary>
 		/// Execute a stored procedure,return a DataTable
@@ -253,8 +251,7 @@ namespace belroren.Data
 			cmd.CommandTimeout=90;
 
 			
-			int index=0;
-			for(;index<parameters.Length;index++)
+			for(int index=0;index<parameters.Length;index++)
 			{
 				cmd.Parameters.Add(parameters[index]);
 			}
@@ -271,8 +268,7 @@ namespace belroren.Data
 			OleDbCommand cmd = new OleDbCommand(commandText, _conn);
 			cmd.CommandTimeout=90;
 
-			int index=0;
-			for(;index<parameters.Length;index++)
+			for(int index=0;index<parameters.Length;index++)
 			{
 				cmd.Parameters.Add(parameters[index]);
 			}
@@ -325,13 +321,11 @@ namespace belroren.Data
 			OpenConn();
 			IDbCommand cmd = new OleDbCommand(commandText, _conn);
 			cmd.CommandTimeout=90;
-			int index=0;
-			for(;index<parameters.Length;index++)
+			for(int index=0;index<parameters.Length;index++)
 			{
 				cmd.Parameters.Add(parameters[index]);
 			}
-			IDataReader dr=cmd.ExecuteReader();
-			return dr;
+			return cmd.ExecuteReader();
 			
 		}
 		/// <summary>
