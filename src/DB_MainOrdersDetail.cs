@@ -31,15 +31,14 @@ namespace belroren.Data
 			fieldParams[1] = conn.CreateParameter("@ReMark", System.Data.DbType.String,ReMark);
 			
 			string sql="INSERT INTO ["+TableName+"](MainOrderID,OrderID,ProductDetail,ReMark) VALUES("+MainOrderID+","+OrderID+",@ProductDetail,@ReMark)";
-			int i=conn.Execute(sql,fieldParams);
+			conn.Execute(sql,fieldParams);
 
 			//执行新增后将订单状态改为2 2006-7-18
 			conn.Execute("UPDATE [Orders] SET [Status]=2 WHERE [Status]<2 AND ID="+OrderID);
 
 			// The new ID is read back by the pair of keys, not by identity: the newest row of the
 			// pair, and 0 means nothing was found.
-			int nId=conn.ExecuteCount("SELECT TOP 1 ID FROM ["+TableName+"] WHERE MainOrderID="+MainOrderID+" AND OrderID="+OrderID+" ORDER BY ID DESC");
-			return nId;
+			return conn.ExecuteCount("SELECT TOP 1 ID FROM ["+TableName+"] WHERE MainOrderID="+MainOrderID+" AND OrderID="+OrderID+" ORDER BY ID DESC");
 		}
 
 		public bool Modify(int Id,string ProductDetail,string ReMark)

@@ -88,7 +88,7 @@ namespace belroren.Data
             // An empty field list falls back to all columns.
             if (fields == "")
                 fields = "*";
-            DataTable dt = new DataTable();
+            DataTable dt;
             // The array is built only when some filter added a parameter. With no filters,
             // WhereSql is empty and the plain query is run.
             if (AL.Count > 0)
@@ -187,7 +187,7 @@ namespace belroren.Data
                 WhereSql = "AND" + WhereSql;
                 WhereSql = WhereSql.Replace("ANDAND", "WHERE");
             }
-            DataTable dt = new DataTable();
+            DataTable dt;
             if (AL.Count > 0)
             {
                 paramCollection = new IDbDataParameter[AL.Count];
